@@ -436,14 +436,13 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 	
 	void UnlockNextLevel()
 	{
-		if((themeIndex+1) < 4)
-		{
 		if(levelIndex==9)
-		PlayerPrefs.SetInt("LevelTheme_" + (themeIndex) + "_" + (levelIndex+1), 1);
+		{
+		if((themeIndex+1) < 4)
+		PlayerPrefs.SetInt("LevelTheme_" + (themeIndex+1) + "_" + 1, 1);
+		}
 		else
 		PlayerPrefs.SetInt("LevelTheme_" + (themeIndex) + "_" + (levelIndex+1), 1);
-		
-		}
 	}
 	
 	void ShowHideBannerAd(bool showHide)
