@@ -148,7 +148,7 @@ public class GameTests {
 		Play (1, 1);
 		Vector3 star = GameObject.Find ("Reward_Star").transform.position;
 		Go ("tap");
-		while (Shown ("Reward_Star"))
+		for (int frame = 0; frame < 60 && Shown ("Reward_Star"); frame++)
 			Go ("wait 0.01");
 		GameObject feedback = GameObject.Find ("StarAnimation(Clone)");
 		Assert.Equal (star.ToString (), feedback.transform.position.ToString ());
