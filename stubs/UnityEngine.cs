@@ -59,8 +59,9 @@ namespace UnityEngine {
 		public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive (bool value) => activeSelf = value;
 
-		public T AddComponent<T> () where T : Component, new () {
-			T component = new T { gameObject = this };
+		public T AddComponent<T> () where T : Component, new () => Attach (new T { gameObject = this });
+
+		T Attach<T> (T component) where T : Component {
 			components.Add (component);
 			(component as MonoBehaviour)?.Call ("Awake");
 			return component;
@@ -82,11 +83,8 @@ namespace UnityEngine {
 			copy.transform.localScale = transform.localScale;
 			copy.transform.eulerAngles = transform.eulerAngles;
 			copy.transform.parent = parent;
-			foreach (Component component in components) {
-				Component clone = component.Clone (copy);
-				copy.components.Add (clone);
-				(clone as MonoBehaviour)?.Call ("Awake");
-			}
+			foreach (Component component in components)
+				copy.Attach (component.Clone (copy));
 			foreach (Transform child in transform.children)
 				child.gameObject.Copy (copy.transform);
 			return copy;
@@ -367,7 +365,10 @@ namespace UnityEngine {
 				for (int j = i + 1; j < colliders.Count; j++) {
 					Collider2D a = colliders [i], b = colliders [j];
 					Vector3 offset = a.transform.position - b.transform.position;
-					if (Math.Abs (offset.x) >= 1 || Math.Abs (offset.y) >= 1 || !now.Add ((a, b)) || touching.Contains ((a, b)))
+					if (Math.Abs (offset.x) >= 1 || Math.Abs (offset.y) >= 1)
+						continue;
+					now.Add ((a, b));
+					if (touching.Contains ((a, b)))
 						continue;
 					if (a.isTrigger || b.isTrigger) {
 						a.SendMessage ("OnTriggerEnter2D", b);

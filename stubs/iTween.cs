@@ -21,12 +21,12 @@ public class iTween : MonoBehaviour {
 	public static void MoveTo (GameObject target, Hashtable args) {
 		Transform transform = target.transform;
 		Vector3 from = transform.position;
-		Vector3 to = new Vector3 (Get (args, "x", from.x), Get (args, "y", from.y), Get (args, "z", from.z));
+		Vector3 to = Get (args, from);
 		Launch (target, args, f => transform.position = from + (to - from) * f);
 	}
 
 	public static void MoveBy (GameObject target, Hashtable args) {
-		Vector3 amount = new Vector3 (Get (args, "x", 0), Get (args, "y", 0), Get (args, "z", 0));
+		Vector3 amount = Get (args, new Vector3 ());
 		float done = 0;
 		Launch (target, args, f => {
 			target.transform.Translate (amount * (f - done));
@@ -46,11 +46,12 @@ public class iTween : MonoBehaviour {
 	public static void PunchScale (GameObject target, Hashtable args) {
 		Transform transform = target.transform;
 		Vector3 from = transform.localScale;
-		Vector3 amount = new Vector3 (Get (args, "x", 0), Get (args, "y", 0), Get (args, "z", 0));
+		Vector3 amount = Get (args, new Vector3 ());
 		Launch (target, args, f => transform.localScale = from + amount * (float)(Math.Sin (Math.PI * f) * (1 - f)));
 	}
 
 	static float Get (Hashtable args, string key, float otherwise) => args.Contains (key) ? Convert.ToSingle (args [key]) : otherwise;
+	static Vector3 Get (Hashtable args, Vector3 otherwise) => new Vector3 (Get (args, "x", otherwise.x), Get (args, "y", otherwise.y), Get (args, "z", otherwise.z));
 
 	static void Launch (GameObject target, Hashtable args, Action<float> apply) {
 		iTween tween = target.AddComponent<iTween> ();
