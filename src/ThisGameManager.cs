@@ -72,12 +72,12 @@ public class ThisGameManager : MonoBehaviour
 		audioComp = gameObject.GetComponent<AudioSource>();
 		
 		// A missing key reads as 0, so this block runs only on the first launch. It turns music on
-		// by default.
+		// by default and unlocks level 1 of theme 1.
 		if(PlayerPrefs.GetInt("isFirstTime")==0)
 		{
 			PlayerPrefs.SetInt("isMusicOn", 1);
 			PlayerPrefs.SetInt("isFirstTime", 1);
-			PlayerPrefs.GetInt("LevelTheme__" + 1 + "_" + 1, 1);
+			PlayerPrefs.SetInt("LevelTheme_" + 1 + "_" + 1, 1);
 		}
 		
 		
@@ -165,6 +165,15 @@ public class ThisGameManager : MonoBehaviour
 	
 	
     }
+	
+	// Each scene load requests a new banner and interstitial, so the old scene's are released here.
+	void OnDestroy()
+	{
+		if(bannerView!=null)
+		bannerView.Destroy();
+		if(interstitial!=null)
+		interstitial.Destroy();
+	}
 	
 	void ShowFullAdd()
 	{
@@ -638,6 +647,9 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 	{
 		gameState = GAMESTATE.PLAYING;
 		pauseButton.SetActive(true);
+		// PauseGame muted the music and showed the banner; play restores both.
+		audioComp.volume = 0.8f;
+		ShowHideBannerAd(false);
 		
 	}
 

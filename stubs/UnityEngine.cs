@@ -311,7 +311,10 @@ namespace UnityEngine {
 
 		public static void Load (string name) => Load (scenes.FindIndex (s => s.name == name));
 
+		// The old scene's behaviours get OnDestroy before the new scene is built.
 		static void Load (int index) {
+			foreach (MonoBehaviour behaviour in objects.SelectMany (o => o.components.OfType<MonoBehaviour> ()).ToList ())
+				behaviour.Call ("OnDestroy");
 			objects.Clear ();
 			doomed.Clear ();
 			touching.Clear ();

@@ -165,10 +165,13 @@ public class GameTests {
 		Assert.Equal (0, Get<AudioSource> ("ThisGameManager").volume);
 		Assert.False (Shown ("PauseButton") || Shown ("PlayButton") || Shown ("PlayNextButton"));
 		Assert.Equal ("banner shown", console.ToString ().Split (Environment.NewLine).Last (l => l.StartsWith ("banner")));
+		int banners = Said ("banner destroyed"), interstitials = Said ("interstitial destroyed");
 		for (int failures = 2; failures <= 5; failures++) {
 			Go ("tap ReplayButton", "tap", "wait 3");
 			Assert.Equal (failures < 4 ? 0 : 1, Said ("interstitial shown"));
 		}
+		// Each replay releases the old scene's ads.
+		Assert.Equal ((banners + 4, interstitials + 4), (Said ("banner destroyed"), Said ("interstitial destroyed")));
 	}
 
 	[Fact]
@@ -213,7 +216,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void PlayButtonResumesAfterTheTilesMoveBack () {
+	public void PlayButtonResumesAfterTheTilesMoveBackWithMusicAndNoBanner () {
 		Play (1, 1);
 		Go ("tap", "back", "wait 2", "tap PlayButton", "wait 1");
 		Assert.Equal (ThisGameManager.GAMESTATE.PAUSED, ThisGameManager.gameState);
@@ -221,6 +224,8 @@ public class GameTests {
 		Go ("wait 0.5");
 		Assert.Equal (ThisGameManager.GAMESTATE.PLAYING, ThisGameManager.gameState);
 		Assert.True (Shown ("PauseButton"));
+		Assert.Equal (0.8f, Get<AudioSource> ("ThisGameManager").volume);
+		Assert.Equal ("banner hidden", console.ToString ().Split (Environment.NewLine).Last (l => l.StartsWith ("banner")));
 		Assert.Equal (5.4f, GameObject.Find ("MenuTopTile").transform.position.y, 3);
 	}
 
