@@ -481,9 +481,9 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 			
 		ShowHideBannerAd(true);
 			
-		TextMesh tm = GameObject.Find("MenuTitle").GetComponent("TextMesh") as TextMesh;
+		TextMesh tm = GameObject.Find("MenuTitle").GetComponent<TextMesh>();
 		tm.text = "Paused";
-		tm = GameObject.Find("CurrentScore").GetComponent("TextMesh") as TextMesh;
+		tm = GameObject.Find("CurrentScore").GetComponent<TextMesh>();
 		tm.text = "Stars  "+ numberOfStars;
 		pauseButton.SetActive(false);
 		
@@ -551,9 +551,9 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 			
 		ShowHideBannerAd(true);
 		audioComp.volume =0;
-		TextMesh tm = GameObject.Find("MenuTitle").GetComponent("TextMesh") as TextMesh;
+		TextMesh tm = GameObject.Find("MenuTitle").GetComponent<TextMesh>();
 		tm.text = "Try Again";
-		tm = GameObject.Find("CurrentScore").GetComponent("TextMesh") as TextMesh;
+		tm = GameObject.Find("CurrentScore").GetComponent<TextMesh>();
 		tm.text = "Stars  " + numberOfStars;
 		
 		
@@ -585,7 +585,7 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 		ShowHideBannerAd(true);
 			
 			
-		TextMesh tm = GameObject.Find("MenuTitle").GetComponent("TextMesh") as TextMesh;
+		TextMesh tm = GameObject.Find("MenuTitle").GetComponent<TextMesh>();
 		
 		audioComp.volume =0;
 		
@@ -598,7 +598,7 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 		
 		
 		
-		tm = GameObject.Find("CurrentScore").GetComponent("TextMesh") as TextMesh;
+		tm = GameObject.Find("CurrentScore").GetComponent<TextMesh>();
 		tm.text = "Stars  " + numberOfStars;
 		
 		

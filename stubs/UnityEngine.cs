@@ -68,7 +68,6 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T> () where T : Component => components.OfType<T> ().FirstOrDefault ();
-		public Component GetComponent (string type) => components.FirstOrDefault (c => c.GetType ().Name == type);
 
 		public void SendMessage (string methodName, object value = null) {
 			foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour> ().ToList ())
