@@ -29,7 +29,7 @@ public class LevelSelectorManager : MonoBehaviour {
 					else
 					{
 						level.transform.FindChild("LevelCleared").GetComponent<TextMesh>().text = 
-						 0 + "/5";
+						 "0/5";
 					}
 				}
 			}

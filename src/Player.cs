@@ -76,8 +76,7 @@ public class Player : MonoBehaviour {
 			ThisGameManager.numberOfStars++;
 			
 			// Star Feeback
-			Vector3 pos = col.gameObject.transform.position;
-			Instantiate(starAnimation, pos, Quaternion.identity);
+			Instantiate(starAnimation, col.gameObject.transform.position, Quaternion.identity);
 			
 			// Star Punch
 			GameObject starText  = GameObject.Find ("starText");

@@ -16,7 +16,7 @@ public class StarMove : MonoBehaviour {
 	}
 
 	void DestroyMe(){
-		Destroy((this.transform.parent).gameObject);
+		Destroy(this.transform.parent.gameObject);
 	}
 
 	void OnCollisionEnter2D(Collision2D col){
@@ -29,6 +29,6 @@ public class StarMove : MonoBehaviour {
 	/// </summary>
 	void OnTriggerEnter2D(Collider2D col){
 		print ("TRigger " + col.gameObject.name);
-		Destroy((this.transform.parent).gameObject);
+		Destroy(this.transform.parent.gameObject);
 	}
 }

@@ -109,7 +109,7 @@ public class ThisGameManager : MonoBehaviour
 		
 		if(themeIndex !=0 && levelIndex !=0)
 		{
-		Instantiate(Resources.Load("LevelTheme_" +themeIndex +"_" + levelIndex  + "") as GameObject, new Vector3(0,0,-19.6f), Quaternion.identity);
+		Instantiate(Resources.Load("LevelTheme_" +themeIndex +"_" + levelIndex), new Vector3(0,0,-19.6f), Quaternion.identity);
 		
 		
 		if(Application.loadedLevelName.Equals("MainScene"))
@@ -365,8 +365,7 @@ public class ThisGameManager : MonoBehaviour
 				// split[1] and split[2] must parse as integers.
 				if(hit.transform.name.Contains("Level"))
 				{
-				string name = hit.transform.name;
-				string[] split = name.Split(new char[] { '_' });
+				string[] split = hit.transform.name.Split(new char[] { '_' });
 				
 				
 				
