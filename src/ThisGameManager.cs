@@ -53,10 +53,10 @@ public class ThisGameManager : MonoBehaviour
     private BannerView bannerView;
     private InterstitialAd interstitial;
     /// <summary>
-    /// failFrequency is static, so the count of failures lasts across scene reloads. EndGame shows
-    /// the interstitial on the fourth failure, and ShowFullAdd sets the count back to 0.
+    /// failCount is static, so the count of failures lasts across scene reloads. EndGame shows
+    /// the interstitial on the fourth failure, and ShowFullAd sets the count back to 0.
     /// </summary>
-    private static int failFrequency = 0; // for fail ad ratio e.g. 1 ad per 4 fail
+    private static int failCount = 0; // for fail ad ratio e.g. 1 ad per 4 fail
 	
 	
 	void Awake () {
@@ -175,13 +175,13 @@ public class ThisGameManager : MonoBehaviour
 		interstitial.Destroy();
 	}
 	
-	void ShowFullAdd()
+	void ShowFullAd()
 	{
 		// Show is called only when an interstitial exists. The count is reset either way.
 		if(interstitial!=null)
 		interstitial.Show();
 		
-		failFrequency = 0;
+		failCount = 0;
 		
 	}
 	
@@ -390,11 +390,11 @@ public class ThisGameManager : MonoBehaviour
 				if(hit.transform.name.Equals("Theme_1"))
 	{
 		//no calculated variables, it will work
-Vector3 myValue = GameObject.Find("LevelSelector").transform.position;
+Vector3 selectorPosition = GameObject.Find("LevelSelector").transform.position;
 // The LevelSelector slides sideways so each theme's page is centred. The x offsets for themes 1 to
 // 3 are fixed values.
-myValue.x = 0;
-GameObject.Find("LevelSelector").transform.position = myValue;
+selectorPosition.x = 0;
+GameObject.Find("LevelSelector").transform.position = selectorPosition;
 		PlayClickSound();
 	
 	}
@@ -402,9 +402,9 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 	if(hit.transform.name.Equals("Theme_2"))
 	{
 		//no calculated variables, it will work
-Vector3 myValue = GameObject.Find("LevelSelector").transform.position;
-myValue.x = -6.5f;
-GameObject.Find("LevelSelector").transform.position = myValue;
+Vector3 selectorPosition = GameObject.Find("LevelSelector").transform.position;
+selectorPosition.x = -6.5f;
+GameObject.Find("LevelSelector").transform.position = selectorPosition;
 		PlayClickSound();
 	
 	}
@@ -412,9 +412,9 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 		if(hit.transform.name.Equals("Theme_3"))
 	{
 		//no calculated variables, it will work
-Vector3 myValue = GameObject.Find("LevelSelector").transform.position;
-myValue.x = -13.48f;
-GameObject.Find("LevelSelector").transform.position = myValue;
+Vector3 selectorPosition = GameObject.Find("LevelSelector").transform.position;
+selectorPosition.x = -13.48f;
+GameObject.Find("LevelSelector").transform.position = selectorPosition;
 		PlayClickSound();
 	}
 				
@@ -453,10 +453,10 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 		PlayerPrefs.SetInt("LevelTheme_" + (themeIndex) + "_" + (levelIndex+1), 1);
 	}
 	
-	void ShowHideBannerAd(bool showHide)
+	void ShowHideBannerAd(bool show)
 	{
 		
-		if(showHide)
+		if(show)
 		{
 		if(bannerView!=null)
 		bannerView.Show();
@@ -537,10 +537,10 @@ GameObject.Find("LevelSelector").transform.position = myValue;
 		CheckSoundState();
 		gameState = GAMESTATE.ENDED;
 		
-		failFrequency++;
-		if(failFrequency>3)
+		failCount++;
+		if(failCount>3)
 		{
-		ShowFullAdd();
+		ShowFullAd();
 		}
 		
 			

@@ -12,7 +12,7 @@ public class GameTests {
 
 	public GameTests () {
 		PlayerPrefs.DeleteAll ();
-		typeof (ThisGameManager).GetField ("failFrequency", BindingFlags.NonPublic | BindingFlags.Static).SetValue (null, 0);
+		typeof (ThisGameManager).GetField ("failCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue (null, 0);
 		Console.SetOut (console);
 		Program.Start ();
 	}
